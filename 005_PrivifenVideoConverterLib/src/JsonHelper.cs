@@ -71,3 +71,14 @@ public class TimeSpanConverter : System.Text.Json.Serialization.JsonConverter<Ti
         writer.WriteStringValue(value.ToString(serializationFormat));
     }
 }
+
+internal class IsoDateTimeOffsetConverter : System.Text.Json.Serialization.JsonConverter<DateTimeOffset>
+{
+    public override DateTimeOffset Read(ref System.Text.Json.Utf8JsonReader reader, Type typeToConvert, System.Text.Json.JsonSerializerOptions options) =>
+        DateTimeOffset.Parse(reader.GetString()!, System.Globalization.CultureInfo.InvariantCulture);
+
+    public override void Write(System.Text.Json.Utf8JsonWriter writer, DateTimeOffset value, System.Text.Json.JsonSerializerOptions options) =>
+        writer.WriteStringValue(value.ToString("o", System.Globalization.CultureInfo.InvariantCulture));
+
+    public static readonly IsoDateTimeOffsetConverter Singleton = new IsoDateTimeOffsetConverter();
+}

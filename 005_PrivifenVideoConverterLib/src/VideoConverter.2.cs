@@ -44,4 +44,11 @@ namespace Privifen.VideoConverterLib
         /// </summary>
         public Models.VideoFileInfo? Info { get; set; }
     }
+
+    public sealed class ConversionResult
+    {
+        public int ExitCode { get; set; }
+        public string Status { get; set; } = string.Empty;
+        public string ErrorMsg { get; set; } = string.Empty;
+    }
 }

@@ -208,6 +208,8 @@ namespace Privifen.VideoConverterLib
 						ffmpegProc.WaitForExit(1000); // Wait in intervals to allow token check
 					}
 				}, token).ConfigureAwait(false);
+				// Lets the output handlers read to the end before the lines are parsed.
+				ffmpegProc.WaitForExit();
 				// Any non-zero exit, including a kill on cancellation, gives an empty array rather
 				// than partial results.
 				if (ffmpegProc.ExitCode != 0)
@@ -292,6 +294,8 @@ namespace Privifen.VideoConverterLib
 						ffmpegProc.WaitForExit(1000); // Wait in intervals to allow token check
 					}
 				}, token).ConfigureAwait(false);
+				// Lets the output handlers read to the end before the lines are parsed.
+				ffmpegProc.WaitForExit();
 				if (ffmpegProc.ExitCode != 0)
 				{
 					Trace.TraceError($"FFmpeg process failed with exit code {ffmpegProc.ExitCode}");
@@ -942,7 +946,7 @@ namespace Privifen.VideoConverterLib
 					if (videoStream != null && videoStream.Width.HasValue && videoStream.Height.HasValue
 						&& IsPixelFormatAlpha(videoStream.PixFmt)
 						&& AlphaSpliter.TryGetAlphaSplitFilter(videoStream.Width.Value, videoStream.Height.Value, out AlphaSplitResult alphaSplitResult,
-						rowPadding: 32, "0"))
+						padding: 32, "0"))
 					{
 						Trace.WriteLine("Alpha Split Pixel Format: " + videoStream.PixFmt);
 						vfList.Clear(); // Clear the vfList to avoid conflicts, because there are filter_coplex							
@@ -1432,6 +1436,7 @@ namespace Privifen.VideoConverterLib
                     proc.WaitForExit(1000);
                 }
             }, token).ConfigureAwait(false);
+            proc.WaitForExit();
             sw.Stop();
             // After a cancellation kill, this throws instead of treating the killed process's exit
             // code as a failure.

@@ -21,7 +21,16 @@ namespace Privifen.VideoConverterLib.Models
         public IEnumerable<string>? ExtraInputItems { get; set; }
         public IEnumerable<string>? ExtraOutputItems { get; set; }
 
-        public static ColorSpaceInfo[]? ColorSpaceInfoItems { get; private set; }
+        /// <summary>
+        /// Indexed by ExternalSettings.ColorSpaceType: 0 BT.601, 1 BT.709, 2 BT.2020, named as
+        /// the probe reports them and zscale accepts them.
+        /// </summary>
+        public static ColorSpaceInfo[]? ColorSpaceInfoItems { get; private set; } =
+        [
+            new() { Name = "BT.601", ColorSpace = "smpte170m", ColorPrimaries = "smpte170m", ColorTrc = "smpte170m", ColorMatrix = "smpte170m" },
+            new() { Name = "BT.709", ColorSpace = "bt709", ColorPrimaries = "bt709", ColorTrc = "bt709", ColorMatrix = "bt709" },
+            new() { Name = "BT.2020", ColorSpace = "bt2020nc", ColorPrimaries = "bt2020", ColorTrc = "bt2020-10", ColorMatrix = "bt2020nc" },
+        ];
 
         /// <summary>
         /// Appends filters or output options to the caller's lists and may fill mediaProperties by

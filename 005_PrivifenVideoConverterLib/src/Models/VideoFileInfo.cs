@@ -97,4 +97,15 @@ namespace Privifen.VideoConverterLib.Models
         public float IntegerVifScale3 { get; set; }
         public float Vmaf { get; set; }
     }
+
+    /// <summary>
+    /// One pooled libvmaf metric, such as pooled_metrics.vmaf.
+    /// </summary>
+    public class MetricStats
+    {
+        public double Min { get; set; }
+        public double Max { get; set; }
+        public double Mean { get; set; }
+        public double HarmonicMean { get; set; }
+    }
 }
