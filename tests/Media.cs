@@ -25,6 +25,32 @@ internal static class Media
         }
     }
 
+    /// <summary>Links ffmpeg.exe and ffprobe.exe beside the test assembly, where the parts look for them.</summary>
+    public static void LinkTools()
+    {
+        foreach (var tool in new[] { FFmpeg, FFprobe })
+            Run("ln", $"-sf {tool} \"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(tool))}.exe\"");
+    }
+
+    /// <summary>Calls a private method, as the form's own menu items and events do.</summary>
+    public static object? Call(object target, string method, params object?[] args) =>
+        target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(target, args);
+
+    public static T Field<T>(object target, string field) =>
+        (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(target)!;
+
+    /// <summary>Pumps the form's messages until the condition holds, for at most a minute.</summary>
+    public static bool PumpUntil(Func<bool> condition)
+    {
+        var watch = Stopwatch.StartNew();
+        while (!condition() && watch.Elapsed < TimeSpan.FromMinutes(1))
+        {
+            Application.DoEvents();
+            Thread.Sleep(20);
+        }
+        return condition();
+    }
+
     public static string NewFolder()
     {
         var dir = Path.Combine(Path.GetTempPath(), "privifen-tests", Guid.NewGuid().ToString("N"));

@@ -160,11 +160,6 @@ namespace VideoConverterWatcherService
                 Close();
                 return;
             }
-            string s = Application.ProductVersion;
-            string a = isAdmin ? "ADMIN" : string.Empty;
-            string appName = $"{Text} - Version {s} {a}";
-            Text = appName;
-            Trace.TraceInformation("Application started: {0}", appName);
             //Ensure data folder exists
             if (!Directory.Exists(applicationDataFolder))
             {
@@ -267,8 +262,6 @@ namespace VideoConverterWatcherService
                           | NotifyFilters.CreationTime
                           | NotifyFilters.Security
                 };
-                foreach (var ext in VideoConverter.VideoFileExtensions)
-                    fileWatcher.Watcher.Filters.Add("*" + ext);
                 fileWatcher.Watcher.Created += FileWatcherCreatedEvent;
                 fileWatcher.Watcher.Changed += FileWatcherChangedEvent;
                 fileWatcher.Watcher.Renamed += FileWatcherRenamedEvent;
