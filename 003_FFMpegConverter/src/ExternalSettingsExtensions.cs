@@ -78,6 +78,7 @@ namespace FFMpegConverter
             settings.MaxConversionMinutes = es.MaxConversionMinutes;
             settings.AudioOption = es.AudioOption;
             settings.UseShellExecute = es.UseShellExecute;
+            settings.NoAudio = es.NoAudio;
             settings.CropRect = es.CropRect;
             settings.CropEnable = es.CropEnable;
             settings.FastStart = es.FastStart;
@@ -94,6 +95,8 @@ namespace FFMpegConverter
             settings.FrameRateEnabled = es.FrameRateEnabled;
             settings.FramesPerSecond = es.FramesPerSecond;
             settings.AutoSlice = es.AutoSlice;
+            settings.AutoStripeOptimizeWidth = es.AutoStripeOptimizeWidth;
+            settings.AutoStripeOptimizeWidthRounding = es.AutoStripeOptimizeWidthRounding;
             settings.Restripe = es.Restripe;
             settings.RestripeWidth = es.RestripeSize.Width;
             settings.RestripeHeight = es.RestripeSize.Height;

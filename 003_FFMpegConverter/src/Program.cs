@@ -15,14 +15,19 @@ internal static class Program
 		// These setup calls run before the first form is created, since Windows Forms rejects some
 		// of them once a window exists.
 		Application.EnableVisualStyles();
+#if NET
 		Application.SetHighDpiMode(HighDpiMode.SystemAware);
+#endif
 		Application.SetCompatibleTextRenderingDefault(false);
+#if NET
 		// Apply the configured color theme
 		Application.SetColorMode(GetColorMode(Settings.Default.ColorMode));
+#endif
 		// Run on main thread - UI tasks must run on the main thread
 		Application.Run(new MainForm());
 	}
 
+#if NET
 	private static SystemColorMode GetColorMode(string colorMode)
 	{
 		// Matching ignores case; any value other than light, classic or system, including an empty
@@ -35,4 +40,5 @@ internal static class Program
 		_ => SystemColorMode.Dark,
 		};
 	}
+#endif
 }
