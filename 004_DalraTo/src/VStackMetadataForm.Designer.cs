@@ -187,7 +187,6 @@ partial class VStackMetadataForm
         copyCommandLineToolStripMenuItem.Name = "copyCommandLineToolStripMenuItem";
         copyCommandLineToolStripMenuItem.Size = new Size(187, 22);
         copyCommandLineToolStripMenuItem.Text = "Copy Command &Line";
-        copyCommandLineToolStripMenuItem.Visible = false;
         copyCommandLineToolStripMenuItem.Click += copyCommandLineToolStripMenuItem_Click;
         // 
         // copyInfoToolStripMenuItem

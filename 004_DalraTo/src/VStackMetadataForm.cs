@@ -545,6 +545,12 @@ public partial class VStackMetadataForm : Form
         {
             return;
         }
+        // TagVideoFile puts the command line on the first line of the tooltip.
+        string commandLine = listViewFiles.SelectedItems[0].ToolTipText.Split('\n')[0];
+        if (!string.IsNullOrEmpty(commandLine))
+        {
+            Clipboard.SetText(commandLine);
+        }
     }
 
     private void copyInfoToolStripMenuItem_Click(object sender, EventArgs e)
