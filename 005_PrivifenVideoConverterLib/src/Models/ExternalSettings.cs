@@ -77,7 +77,7 @@ namespace Privifen.VideoConverterLib.Models
                 if (ext.Equals(".vcp")
                     || jsonText.StartsWith('<'))
                 {
-                    using var fs = new FileStream(settingsFile, FileMode.Open);
+                    using var fs = new FileStream(settingsFile, FileMode.Open, FileAccess.Read);
                     var ser = new XmlSerializer(typeof(ExternalSettings));
                     return ser.Deserialize(fs) as ExternalSettings;
                 }
