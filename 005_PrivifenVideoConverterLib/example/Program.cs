@@ -8,9 +8,10 @@ if (args.Length < 3)
     return 1;
 }
 var ffmpeg = Path.GetFullPath(args[0]);
+var ffprobe = Path.GetFullPath(args[1]);
 var source = Path.GetFullPath(args[2]);
 
-MediaPropertiesHelper.FFprobePath = Path.GetFullPath(args[1]);
+MediaPropertiesHelper.FFprobePath = ffprobe;
 var mediaProperties = MediaPropertiesHelper.Analyse(source);
 Console.WriteLine("Probe: " + mediaProperties?.ToJson());
 Console.WriteLine("Video encoders: " + string.Join(" ", await VideoConverter.GetSupportedEncoders(ffmpeg)));
@@ -19,6 +20,6 @@ Console.WriteLine("libx264 pixel formats: " + string.Join(" ", await VideoConver
 var settings = new ExternalSettings();
 var destination = Path.Combine(Path.GetDirectoryName(source)!, Path.GetFileNameWithoutExtension(source) + "_converted." + VideoConverter.GetExtension(settings.CmdFormat));
 var arguments = VideoConverter.BuildConvertArguments(source, destination, settings, ref mediaProperties!);
-await new VideoConverter(ffmpeg, args[1]).ConvertVideoFile2(ffmpeg, arguments, source, false, settings);
+await new VideoConverter(ffmpeg, ffprobe).ConvertVideoFile2(ffmpeg, arguments, source, false, settings);
 Console.WriteLine($"Converted to {destination}: {(File.Exists(destination) ? "written" : "not written")}");
 return 0;
