@@ -22,22 +22,23 @@ public class LibraryTests
     }
 
     [Fact]
-    public async Task ConvertVideoFile_WritesTheOutputReportsProgressAndDeletesTheSource()
+    public async Task ConvertVideoFile_WritesTheOutputWithNormalizedAudioReportsProgressAndDeletesTheSource()
     {
         var folder = Media.NewFolder();
-        var source = Media.Clip(folder, "clip.mp4");
+        var source = Media.Clip(folder, "clip.mp4", extra: "-f lavfi -i sine=sample_rate=44100 -t 1 -pix_fmt yuv420p");
         var destination = Path.Combine(folder, "converted.mp4");
         var converter = new VideoConverter(Media.FFmpeg, Media.FFprobe);
         var progress = 0;
         converter.FrameProgressChanged += (s, e) => progress++;
 
-        var settings = new ExternalSettings { Preset = "ultrafast", EnableColorSpaceConversion = true, ColorSpaceType = 0 };
+        var settings = new ExternalSettings { Preset = "ultrafast", EnableColorSpaceConversion = true, ColorSpaceType = 0, StripAudio = false, AudioNormalization = true };
         var info = await converter.ConvertVideoFile(source, destination, true, settings);
 
         Assert.True(info.Successfull, info.Status);
         Assert.True(progress > 0);
         Assert.False(File.Exists(source));
         Assert.Equal("smpte170m", MediaPropertiesHelper.Analyse(destination)?.PrimaryVideoStream?.ColorSpace);
+        Assert.Equal(48000, FFMpegCore.FFProbe.Analyse(destination).PrimaryAudioStream?.SampleRateHz);
     }
 
     [Theory]
@@ -130,7 +131,7 @@ public class LibraryTests
 
         settings.StripAudio = false;
         var kept = Build(settings);
-        Assert.Contains(" -c:a aac -ac 2 -strict -2 -b:a 240k -af loudnorm=I=-16:TP=-1.5:LRA=11-ar 48k ", kept);
+        Assert.Contains(" -c:a aac -ac 2 -strict -2 -b:a 240k -af loudnorm=I=-16:TP=-1.5:LRA=11 -ar 48k ", kept);
         Assert.DoesNotContain(" -an ", kept);
     }
 

@@ -300,7 +300,7 @@ namespace FFMpegConverter.Properties {
 
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("loudnorm=I=-16:TP=-1.5:LRA=11-ar 48k")]
+        [global::System.Configuration.DefaultSettingValueAttribute("loudnorm=I=-16:TP=-1.5:LRA=11 -ar 48k")]
         public string AudioFilter {
             get {
                 return ((string)(this["AudioFilter"]));

@@ -45,7 +45,7 @@ namespace Privifen.VideoConverterLib.Models
         /// </summary>
         public int ColorSpaceType { get; set; } = 1;
         public bool AudioNormalization { get; set; }
-        public string AudioFilter { get; set; } = "loudnorm=I=-16:TP=-1.5:LRA=11-ar 48k";
+        public string AudioFilter { get; set; } = "loudnorm=I=-16:TP=-1.5:LRA=11 -ar 48k";
         public int HapChuncks { get; set; } = 4;
         public string HapCompressor { get; set; } = "snappy";
 
