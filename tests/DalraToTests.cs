@@ -16,7 +16,11 @@ public sealed class DalraToTests : IDisposable
         GlobalFFOptions.Configure(new FFOptions { BinaryFolder = Path.GetDirectoryName(Media.FFprobe)!, TemporaryFilesFolder = Path.GetTempPath() });
     }
 
-    public void Dispose() => form.Dispose();
+    public void Dispose()
+    {
+        form.Dispose();
+        Directory.Delete(folder, true);
+    }
 
     private ListView Files => Media.Field<ListView>(form, "listViewFiles");
 
@@ -73,14 +77,42 @@ public sealed class DalraToTests : IDisposable
         var plain = Media.Clip(folder, "plain.mp4");
         var tagged = Media.Clip(folder, "tagged.mp4", extra: "-pix_fmt yuv420p -movflags use_metadata_tags -metadata vstack=640:240");
         var badTag = Media.Clip(folder, "bad.mp4", extra: "-pix_fmt yuv420p -movflags use_metadata_tags -metadata vstack=wide:240");
+        var text = Path.Combine(folder, "text.mp4");
+        File.WriteAllText(text, "not a video");
+        // ffmpeg reads this clip but finds no output format for its extension, so the run fails.
+        var unknownExtension = Media.Clip(folder, "clip.video", extra: "-pix_fmt yuv420p -f mp4");
 
-        Add(tagged);
+        Assert.Equal(["320x240 Already contains metadata for vstack=640:240.", "Probing...", "320x240 "], Add(tagged, text, unknownExtension));
         Run("TagAllFiles", 640, 240, Media.FFmpeg, false, CancellationToken.None);
-        Assert.Equal(["Unexpected vstack metadata found!"], Statuses());
+        Assert.Equal(["Unexpected vstack metadata found!", "No video stream found!", "Failed with error 1"], Statuses());
 
         Add(plain, badTag, tagged);
         Run("UnstripeAllFiles", Media.FFmpeg, false, CancellationToken.None);
         Assert.Equal(["No vstack metadata found!", "Invalid vstack metadata found!", "Video frame size is smaller than vstack metadata."], Statuses());
-        Assert.Equal(3, Directory.GetFiles(folder).Length);
+        Assert.Equal(5, Directory.GetFiles(folder).Length);
+    }
+
+    [Fact]
+    public void Cancel_EndsTheRunningFfmpegAndStartsNoFurtherFile()
+    {
+        // A striped clip looped for an hour, so its unstripe is still running when Cancel is pressed.
+        var striped = Media.Clip(folder, "striped.mp4", "64x24", "-filter_complex \"[0:v]split[a][b];[a]crop=32:24:0:0[l];[b]crop=32:24:32:0[r];[l][r]vstack\" -pix_fmt yuv420p");
+        var looped = Path.Combine(folder, "long.mp4");
+        Media.Run(Media.FFmpeg, $"-v error -stream_loop 3599 -i \"{striped}\" -c copy -movflags use_metadata_tags -metadata vstack=64:24 \"{looped}\"");
+        var next = Media.Clip(folder, "next.mp4", extra: "-pix_fmt yuv420p -movflags use_metadata_tags -metadata vstack=320:120");
+        Add(looped, next);
+
+        var task = (Task)Media.Call(form, "UnstripeAllFiles", Media.FFmpeg, false, Media.Field<CancellationTokenSource>(form, "cts").Token)!;
+        Assert.True(Media.PumpUntil(() => Statuses()[0].StartsWith("frame=")));
+        Media.Call(form, "buttonCancel_Click", null, EventArgs.Empty);
+        Assert.True(Media.PumpUntil(() => task.IsCompleted));
+
+        var output = new FileInfo(Path.Combine(folder, "long_unstriped64x24.mov"));
+        var length = output.Length;
+        Thread.Sleep(1000);
+        output.Refresh();
+        Assert.Equal(length, output.Length);
+        Assert.Equal(["Failed with error 1", "320x240 Already contains metadata for vstack=320:120."], Statuses());
+        Assert.False(File.Exists(Path.Combine(folder, "next_unstriped320x120.mov")));
     }
 }

@@ -123,7 +123,7 @@ public partial class VStackMetadataForm : Form
         // The file is added to the list before probing so it shows "Probing..." while the probe
         // runs. The probe result is cached in Tag, and both batch loops reuse it instead of
         // probing again.
-        var mediaInfo = await FFProbe.AnalyseAsync(item.Text);
+        var mediaInfo = await ProbeAsync(item.Text);
         if (mediaInfo is null) return; // Not a valid media file
         string adendum = string.Empty;
         if (mediaInfo.Format?.Tags != null && mediaInfo.Format.Tags.TryGetValue("vstack", out var vstackValue))    // metadata already exists
@@ -170,8 +170,8 @@ public partial class VStackMetadataForm : Form
         if (MessageBox.Show("Remove all files from list?", "Remove all", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
         {
             listViewFiles.Items.Clear();
+            buttonUnstripe.Enabled = buttonUpdate.Enabled = false;
         }
-        buttonUnstripe.Enabled = buttonUpdate.Enabled = false;
     }
 
     private async void buttonUpdate_Click(object sender, EventArgs e)
@@ -218,12 +218,12 @@ public partial class VStackMetadataForm : Form
     /// <param name="deleteSourceFile">Whether to delete the source file after writing the output.</param>
     private async Task UnstripeAllFiles(string ffmpegPath, bool deleteSourceFile, CancellationToken token)
     {
-        for (int i = 0; i < listViewFiles.Items.Count;i++)
+        for (int i = 0; i < listViewFiles.Items.Count && !token.IsCancellationRequested; i++)
         {
             var item = listViewFiles.Items[i];
             string sourceFile = item.Text, path = Path.GetDirectoryName(sourceFile) ?? @".\";
             // Analyse the media file to get metadata
-            var mediaInfo = item.Tag as IMediaAnalysis ?? await FFProbe.AnalyseAsync(sourceFile, default, token);
+            var mediaInfo = item.Tag as IMediaAnalysis ?? await ProbeAsync(sourceFile, token);
             if (mediaInfo?.PrimaryVideoStream is null)
             {
                 UpdateStatus(item, "No video stream found!");
@@ -282,8 +282,8 @@ public partial class VStackMetadataForm : Form
             string arguments = $"-hide_banner -i \"{sourceFile}\" -c:v qtrle -pix_fmt rgb24 -filter_complex {filter} -c:a copy -metadata vstack= -y -f mov \"{outputFile}\"";
             int exitCode = await TagVideoFile(ffmpegPath, arguments, item, token);
             // The non-short-circuit '&' evaluates both sides, and both are plain bools here. The
-            // source is replaced only when ffmpeg reported success. Otherwise the new output is
-            // left next to the source and its path is shown.
+            // source is replaced only when ffmpeg reported success. Otherwise a new output is left
+            // next to the source and its path is shown; a failed run shows what TagVideoFile set.
             if (exitCode == 0 & deleteSourceFile)
             {
                 // The source is deleted before the move because File.Move fails if the destination
@@ -293,7 +293,7 @@ public partial class VStackMetadataForm : Form
                 File.Move(outputFile, sourceFile);
                 UpdateStatus(item, sourceFile);
             }
-            else
+            else if (exitCode == 0)
             {
                 UpdateStatus(item, outputFile);
             }
@@ -337,7 +337,7 @@ public partial class VStackMetadataForm : Form
 
     private async Task TagAllFiles(int width, int height, string ffmpegPath, bool deleteSourceFile, CancellationToken token)
     {
-        for (int i = 0; i < listViewFiles.Items.Count; i++)
+        for (int i = 0; i < listViewFiles.Items.Count && !token.IsCancellationRequested; i++)
         {
             var item = listViewFiles.Items[i];
             string sourceFile = item.Text, path = Path.GetDirectoryName(sourceFile) ?? @".\";
@@ -350,7 +350,7 @@ public partial class VStackMetadataForm : Form
             string arguments = $"-hide_banner -i \"{sourceFile}\" -c copy -movflags use_metadata_tags -map_metadata 0 -metadata vstack={width}:{height} -y \"{outputFile}\"";
 
             // Analyse the media file to get metadata
-            var mediaInfo = item.Tag as IMediaAnalysis ?? await FFProbe.AnalyseAsync(sourceFile, default, token);
+            var mediaInfo = item.Tag as IMediaAnalysis ?? await ProbeAsync(sourceFile, token);
             if (mediaInfo?.PrimaryVideoStream is null)
             {
                 UpdateStatus(item, "No video stream found!");
@@ -370,7 +370,7 @@ public partial class VStackMetadataForm : Form
                 File.Move(outputFile, sourceFile);
                 UpdateStatus(item, sourceFile);
             }
-            else
+            else if (exitCode == 0)
             {
                 UpdateStatus(item, outputFile);
             }
@@ -442,9 +442,11 @@ public partial class VStackMetadataForm : Form
             // Wait for the process to exit or timeout
             TimeSpan timeout = TimeSpan.FromMinutes(DalraTo.Properties.Settings.Default.MaxConversionMinutes);
             var sw = Stopwatch.StartNew();
+            using var limit = CancellationTokenSource.CreateLinkedTokenSource(token);
+            limit.CancelAfter(timeout);
             // Three things stop this wait: the per-file time limit, the process exiting, or
-            // cancellation. WaitForExitAsync throws when the token is cancelled, and the catch
-            // below turns that into an exit code of 1.
+            // cancellation. The last two end the wait with ffmpeg still running, and it is ended
+            // below.
             while (sw.Elapsed< timeout && !done && !token.IsCancellationRequested)
             {
                 if (proc.HasExited)
@@ -455,17 +457,33 @@ public partial class VStackMetadataForm : Form
                     item.ToolTipText = finalText; // Set tooltip to output information
                     break;   // Process has exited, exit the loop
                 }
-                await proc.WaitForExitAsync(token);   // Wait until the process exits or the operation is cancelled
+                try
+                {
+                    await proc.WaitForExitAsync(limit.Token);   // Wait until the process exits, the operation is cancelled or the limit passes
+                }
+                catch (OperationCanceledException)
+                {
+                }
+            }
+            bool timedOut = !done && !token.IsCancellationRequested;
+            if (!proc.HasExited)
+            {
+                proc.Kill();
+                await proc.WaitForExitAsync();
             }
             exitCode = proc.ExitCode;
             proc.Close();
             Thread.Sleep(100);
             Application.DoEvents(); // Allow UI to update
-            // A cancelled run always reports failure, whatever ffmpeg returned, so the caller
-            // never replaces the source file.
-            if (token.IsCancellationRequested)
+            // A cancelled or timed-out run always reports failure, whatever ffmpeg returned, so the
+            // caller never replaces the source file.
+            if (token.IsCancellationRequested || timedOut)
             {
-                return exitCode = 1;
+                exitCode = 1;
+            }
+            if (exitCode != 0)
+            {
+                UpdateStatus(item, timedOut ? msgTimeout : ProcessExitCode(exitCode));
             }
             return exitCode;
         }
@@ -473,9 +491,26 @@ public partial class VStackMetadataForm : Form
         {
             Trace.TraceError(ex.ToString());
         }
+        UpdateStatus(item, ProcessExitCode(1));
         return 1;
     }
     
+    /// <summary>
+    /// Probes a file. A file that FFProbe cannot read gives null, so the rest of the list goes on.
+    /// </summary>
+    private static async Task<IMediaAnalysis?> ProbeAsync(string filename, CancellationToken token = default)
+    {
+        try
+        {
+            return await FFProbe.AnalyseAsync(filename, default, token);
+        }
+        catch (Exception ex)
+        {
+            Trace.TraceError(ex.ToString());
+            return null;
+        }
+    }
+
     private static void UpdateStatus(ListViewItem item, string data)
     {
         item.SubItems[1].Text = data;
