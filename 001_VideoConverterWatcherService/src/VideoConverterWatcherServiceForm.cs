@@ -116,7 +116,7 @@ namespace VideoConverterWatcherService
             {
                 Directory.CreateDirectory(logFolder);
                 if (isAdmin)
-                    AllowAllUsersFullControlOfFolder(logFolder);
+                    AllowAllUsersReadOfFolder(logFolder);
             }
             string logFilePath = Path.Combine(logFolder, LoggingFilename);
             var logfile1 = new FileTarget("logfile")
@@ -146,7 +146,7 @@ namespace VideoConverterWatcherService
             {
                 Directory.CreateDirectory(combinedPath);
                 if (isAdmin)
-                    AllowAllUsersFullControlOfFolder(combinedPath);
+                    AllowAllUsersReadOfFolder(combinedPath);
             }
             return combinedPath;
         }
@@ -165,7 +165,7 @@ namespace VideoConverterWatcherService
             {
                 Directory.CreateDirectory(applicationDataFolder);
                 if (isAdmin)
-                    AllowAllUsersFullControlOfFolder(applicationDataFolder);
+                    AllowAllUsersReadOfFolder(applicationDataFolder);
             }
             //Load configuration
             Configuration = Configuration.Load(configurationFile) ?? new Configuration();
@@ -189,24 +189,24 @@ namespace VideoConverterWatcherService
             return principal.IsInRole(WindowsBuiltInRole.Administrator);
         }
 
-        private static void AllowAllUsersFullControlOfFile(string filePath)
+        private static void AllowAllUsersReadOfFile(string filePath)
         {
             var fileInfo = new FileInfo(filePath);
             FileSecurity fileSecurity = new FileSecurity();
             FileSystemAccessRule rule = new FileSystemAccessRule(
                 new SecurityIdentifier(WellKnownSidType.WorldSid, null), // Everyone
-                FileSystemRights.FullControl,
+                FileSystemRights.ReadAndExecute,
                 AccessControlType.Allow);
             fileSecurity.AddAccessRule(rule);
             fileInfo.SetAccessControl(fileSecurity);
         }
-        private static void AllowAllUsersFullControlOfFolder(string folderPath)
+        private static void AllowAllUsersReadOfFolder(string folderPath)
         {
             var dirInfo = new DirectoryInfo(folderPath);
             DirectorySecurity dirSecurity = dirInfo.GetAccessControl();
             FileSystemAccessRule rule = new FileSystemAccessRule(
                 new SecurityIdentifier(WellKnownSidType.WorldSid, null), // Everyone
-                FileSystemRights.FullControl,
+                FileSystemRights.ReadAndExecute,
                 InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                 PropagationFlags.None,
                 AccessControlType.Allow);
@@ -227,7 +227,7 @@ namespace VideoConverterWatcherService
                 stopToolStripMenuItem_Click(sender, e);
                 Configuration.Save(configurationFile);
                 if (isAdmin)
-                    AllowAllUsersFullControlOfFile(configurationFile);
+                    AllowAllUsersReadOfFile(configurationFile);
             }
         }
         /// <summary>
@@ -242,7 +242,8 @@ namespace VideoConverterWatcherService
             stopToolStripMenuItem.Enabled = true;
             toolStripStatusLabelState.Text = "Starting";
             //Clear error log
-            errorFileList.Clear();
+            lock (errorFileList)
+                errorFileList.Clear();
             cancellationTokenSource = new CancellationTokenSource();
             timerQueue.Start();
             foreach (var fileWatcher in Configuration.FileWatchers)
@@ -348,8 +349,11 @@ namespace VideoConverterWatcherService
                 string targetFileName = Path.Combine(fw.TargetFolder!, Path.GetFileNameWithoutExtension(sourceFileName) + "." + outputExt);
                 if (IsTargetNewer(sourceFileInfo, targetFileName))
                     return;
-                if (errorFileList.Any(x => x.FileName.Equals(sourceFileName, StringComparison.OrdinalIgnoreCase) && x.FileInfo.LastWriteTimeUtc == sourceFileInfo.LastWriteTimeUtc))
-                    return;
+                lock (errorFileList)
+                {
+                    if (errorFileList.Any(x => x.FileName.Equals(sourceFileName, StringComparison.OrdinalIgnoreCase) && x.FileInfo.LastWriteTimeUtc == sourceFileInfo.LastWriteTimeUtc))
+                        return;
+                }
                 foreach (var item in fileWatcherQueue)
                 {
                     if (sourceFileName.Equals(item.SourceFileName, StringComparison.OrdinalIgnoreCase) && targetFileName.Equals(item.TargetFileName, StringComparison.OrdinalIgnoreCase))
@@ -471,7 +475,8 @@ namespace VideoConverterWatcherService
                         {
                             Trace.TraceWarning("Error converting video file: {0} status:{1}", item.SourceFileName, status);
                             AddLogMessage($"Error converting {item.SourceFileName} to {item.TargetFileName} status:{status}");
-                            errorFileList.Add(new ErrorFile(item.SourceFileName, item.SourceFileInfo, status));
+                            lock (errorFileList)
+                                errorFileList.Add(new ErrorFile(item.SourceFileName, item.SourceFileInfo, status));
                         }
                         item.FileWatcher.Status = success ? "Complete" : "Error";
                         if (item.FileWatcher.Tag is ListViewItem lvi2)
@@ -581,7 +586,12 @@ namespace VideoConverterWatcherService
                 {
                     listViewWatchFolders.Items.Remove(lvi);
                     if (lvi.Tag is FileWatcher fw)
+                    {
+                        // A started entry's watcher is ended with it, as Stop would.
+                        fw.Watcher?.Dispose();
+                        fw.Watcher = null;
                         Configuration.FileWatchers.Remove(fw);
+                    }
                 }
                 Configuration.Save(configurationFile);
             }
