@@ -55,9 +55,11 @@ public sealed class DalraToTests : IDisposable
         Assert.Equal("640:240", FFProbe.Analyse(tagged).Format.Tags!["vstack"]);
 
         Assert.Equal(["320x480 Already contains metadata for vstack=640:240."], Add(tagged));
-        Run("UnstripeAllFiles", Media.FFmpeg, false, CancellationToken.None);
+        // Unstripe, as Update does, runs the ffmpeg that the start found, here not beside the exe.
+        typeof(VStackMetadataForm).GetField("ffmpegPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, Media.FFmpeg);
+        Media.Call(form, "buttonUnstripe_Click", null, EventArgs.Empty);
         var unstriped = Path.Combine(folder, "striped_vstack640x240_unstriped640x240.mov");
-        Assert.Equal([unstriped], Statuses());
+        Assert.True(Media.PumpUntil(() => Statuses()[0] == unstriped), Statuses()[0]);
         var video = FFProbe.Analyse(unstriped).PrimaryVideoStream!;
         Assert.Equal((640, 240), (video.Width, video.Height));
     }

@@ -207,7 +207,6 @@ public partial class VStackMetadataForm : Form
     {
         cts = new CancellationTokenSource(TimeSpan.FromMinutes(DalraTo.Properties.Settings.Default.MaxConversionMinutes * listViewFiles.Items.Count));
         buttonCancel.Enabled = true;
-        string ffmpegPath = Path.Combine(Application.StartupPath, ConversionProg);
         await UnstripeAllFiles(ffmpegPath, checkBoxReplaceSource.Checked, cts.Token);
         buttonCancel.Enabled = false; // Disable cancel button after processing
     }
