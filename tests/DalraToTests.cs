@@ -12,6 +12,7 @@ public sealed class DalraToTests : IDisposable
     public DalraToTests()
     {
         form.Show();
+        Media.PostToFormThread(form);
         // The form probes with the ffprobe beside its exe; the tests use the machine's.
         GlobalFFOptions.Configure(new FFOptions { BinaryFolder = Path.GetDirectoryName(Media.FFprobe)!, TemporaryFilesFolder = Path.GetTempPath() });
     }

@@ -51,6 +51,17 @@ internal static class Media
         return condition();
     }
 
+    /// <summary>
+    /// Mono's WinForms context posts every continuation to the thread that made the run's first form, which a
+    /// later test's thread never pumps; this one posts to the form's own thread, as Windows does.
+    /// </summary>
+    public static void PostToFormThread(Control form) => SynchronizationContext.SetSynchronizationContext(new FormContext(form));
+
+    private sealed class FormContext(Control form) : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback callback, object? state) => form.BeginInvoke(callback, state);
+    }
+
     public static string NewFolder()
     {
         var dir = Path.Combine(Path.GetTempPath(), "privifen-tests", Guid.NewGuid().ToString("N"));
