@@ -41,6 +41,22 @@ public class LibraryTests
         Assert.Equal(48000, FFMpegCore.FFProbe.Analyse(destination).PrimaryAudioStream?.SampleRateHz);
     }
 
+    [Fact]
+    public async Task ConvertVideoFile_EndsTheEncoderPastTheTimeLimit()
+    {
+        var folder = Media.NewFolder();
+        var source = Media.Clip(folder, "clip.mp4");
+        var converter = new VideoConverter(Media.FFmpeg, Media.FFprobe);
+        var messages = new List<string>();
+        converter.ErrorMessageChanged += (s, e) => messages.Add(e.ErrorMessage);
+
+        var info = await converter.ConvertVideoFile(source, Path.Combine(folder, "converted.mp4"), true, new ExternalSettings { MaxConversionMinutes = 0 });
+
+        Assert.Equal(["Timedout"], messages);
+        Assert.False(info.Successfull);
+        Assert.True(File.Exists(source));
+    }
+
     [Theory]
     [InlineData(DeinterlaceMethod.Yadif, " -vf yadif=0:-1:1 ")]
     [InlineData(DeinterlaceMethod.Bwdif, " -vf bwdif=0:-1:1 ")]
@@ -99,6 +115,11 @@ public class LibraryTests
 
         // An already striped source is left alone.
         Assert.DoesNotContain("-filter_complex", Build(new ExternalSettings { AutoSlice = true }, Probe(10000, 500, vstack: "1:1")));
+
+        // A source small enough keeps its filters; with hardware frames the slices are uploaded.
+        Assert.Contains(" -vf yadif=0:-1:1 ", Build(new ExternalSettings { AutoSlice = true }));
+        var hwaccel = new ExternalSettings { AutoSlice = true, CmdFormat = "-hwaccel auto " + new ExternalSettings().CmdFormat };
+        Assert.Contains("[S0][S1][S2]vstack=3,hwupload\"", Build(hwaccel, Probe(10000, 500)));
     }
 
     [Fact]
@@ -108,6 +129,11 @@ public class LibraryTests
         Assert.Contains("[0:v]crop=iw:500:0:0[U0];[0:v]crop=iw:500:0:500[U1];[0:v]crop=3280:500:0:1000[U2];[U0][U1][U2]hstack=inputs=3[UN]", arguments);
         Assert.Contains("[UN]split=outputs=3[UN0][UN1][UN2]", arguments);
         Assert.Contains("-metadata vstack=10000:500", arguments);
+
+        // A probe with no tags has nothing to restripe.
+        var untagged = Probe(320, 240);
+        untagged.Format!.Tags = null;
+        Assert.Contains(" -vf yadif=0:-1:1 ", Build(new ExternalSettings { AutoSlice = true, Restripe = true }, untagged));
     }
 
     [Fact]
@@ -119,6 +145,7 @@ public class LibraryTests
         Assert.Contains("-metadata alpha_split=640:480:Vertical:480", arguments);
 
         Assert.Contains(" -vf yadif=0:-1:1 ", Build(settings, Probe(640, 480, "yuv420p")));
+        Assert.DoesNotContain("-vf", Build(new ExternalSettings { AlphaSplit = true, AutoDeinterlace = false, DeinterlaceMethod = DeinterlaceMethod.None }, Probe(640, 480, "yuv420p")));
     }
 
     [Fact]
@@ -160,6 +187,17 @@ public class LibraryTests
         Assert.Equal(25, probe?.PrimaryVideoStream?.FrameRate);
         Assert.Equal(TimeSpan.FromSeconds(1), probe?.Duration);
         Assert.Null(MediaPropertiesHelper.Analyse(clip + ".missing"));
+
+        // A bare file name is probed in the current folder.
+        var bare = Path.GetFileName(Media.Clip(Environment.CurrentDirectory, Guid.NewGuid().ToString("N") + ".mp4"));
+        try
+        {
+            Assert.Equal(320, MediaPropertiesHelper.Analyse(bare)?.PrimaryVideoStream?.Width);
+        }
+        finally
+        {
+            File.Delete(bare);
+        }
     }
 
     [Fact]

@@ -7,6 +7,7 @@ namespace Privifen.VideoConverterLib;
 public static class MediaPropertiesHelper
 {
     public static string FFprobePath { get; set; } = string.Empty;
+    [ThreadStatic]
     private static string workingDirectory = string.Empty;
 
     public static MediaProperties? Analyse(string filePath, out string outputData)
@@ -16,9 +17,10 @@ public static class MediaPropertiesHelper
             outputData = string.Empty;
             return null;
         }
-        // The probe runs in the media file's folder. This static field is shared, so concurrent
-        // calls can overwrite each other's directory.
-        workingDirectory = Path.GetDirectoryName(filePath);
+        // The probe runs in the media file's folder, the current one for a bare file name. The
+        // field is per thread, and it is read before the thread can change, so concurrent calls
+        // keep their own directory.
+        workingDirectory = Path.GetDirectoryName(Path.GetFullPath(filePath));
 
         var instance = PrepareStreamAnalysisInstance(filePath);
         var results = instance.StartAndWaitForExit();
@@ -47,7 +49,7 @@ public static class MediaPropertiesHelper
         {
             return null;
         }
-        workingDirectory = Path.GetDirectoryName(filePath);
+        workingDirectory = Path.GetDirectoryName(Path.GetFullPath(filePath));
 
         var instance = PrepareStreamAnalysisInstance(filePath);
         var results = await instance.StartAndWaitForExitAsync(cancellationToken).ConfigureAwait(false);
@@ -103,10 +105,10 @@ public static class MediaPropertiesHelper
         if (parts.Length != 2)
             return false;
 
+        // A zero denominator, as in "0/0", fails, so the caller keeps its default rate.
         if (double.TryParse(parts[0], out var numerator) &&
-            double.TryParse(parts[1], out var denominator))
+            double.TryParse(parts[1], out var denominator) && denominator != 0)
         {
-            // A zero denominator, as in "0/0", gives NaN or infinity rather than failing.
             result = numerator / denominator;
             return true;
         }

@@ -26,9 +26,10 @@ public static class Striper
     public static bool GetRestripeWidthHeight(MediaProperties mediaProperties, ref int restripeWidth, ref int restripeHeight)
     {
         // Tags are looked up in two casings only. The tag holds "width:height" of the picture
-        // before it was striped.
-        if (mediaProperties.Format.Tags.TryGetValue("vstack", out var vstack) ||
-            mediaProperties.Format.Tags.TryGetValue("VSTACK", out vstack))
+        // before it was striped. A probe with no format or no tags has no tag.
+        var tags = mediaProperties.Format?.Tags;
+        if (tags != null && (tags.TryGetValue("vstack", out var vstack) ||
+            tags.TryGetValue("VSTACK", out vstack)))
         {
             var parts = vstack.Split(':');
             if (parts.Length == 2 &&

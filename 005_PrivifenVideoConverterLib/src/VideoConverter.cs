@@ -343,7 +343,7 @@ namespace Privifen.VideoConverterLib
 
 				// The encoder runs with the source file's folder as its working directory, so a
 				// bare input file name in the command resolves there.
-				Process process = CreateProcess(ffmpegPath, arguments, settings.UseShellExecute, Path.GetDirectoryName(sourceFile));
+				using Process process = CreateProcess(ffmpegPath, arguments, settings.UseShellExecute, Path.GetDirectoryName(sourceFile));
 				// need to use Async RunProcess because the events aren't working
 				// however, if UseSellExecute is true we have to use the blocking 'RunProcess'
 				if (!settings.UseShellExecute)
@@ -426,7 +426,7 @@ namespace Privifen.VideoConverterLib
 
 				// This is the message that remains if the loop ends because the
 				// MaxConversionMinutes limit passes before the process exits. In that case the
-				// process is not killed here.
+				// process is killed after the loop.
 				errorMsg = "Timedout";
 				var stats = new Stopwatch();
 				var timeout = TimeSpan.FromMinutes(settings.MaxConversionMinutes);
@@ -436,6 +436,8 @@ namespace Privifen.VideoConverterLib
 					if (process.HasExited)
 					{
 						exited = true;
+						// Lets the output handlers deliver the last lines before they are joined.
+						process.WaitForExit();
 						status = string.Join("\n", errorDataList);
 						// Status text is sent to the UI only for a non-zero exit code.
 						if (process.ExitCode != 0) //don't update the status bar
@@ -471,8 +473,13 @@ namespace Privifen.VideoConverterLib
 					}
 				}
 				
-				// If the timeout loop ended while the process was still running, reading ExitCode
-				// throws. The catch block then reports that exception as the status.
+				// A process still running when the time limit passed is ended, and a killed one is
+				// waited for, so its exit code can be read.
+				if (!exited)
+				{
+					process.Kill();
+				}
+				process.WaitForExit();
 				result.ExitCode = process.ExitCode;
 				result.Status = status;
 				result.ErrorMsg = errorMsg;
@@ -864,8 +871,8 @@ namespace Privifen.VideoConverterLib
 						int restripeWidth = settings.RestripeSize.Width;
 						int restripeHeight = settings.RestripeSize.Height;
 						// Restripe applies only when the stripe size, row padding and filter can
-						// all be resolved. If any step fails and the width is 8192 or less, no -vf
-						// is emitted at all, even when vfList has filters.
+						// all be resolved. If any step fails and the source is not sliced, the
+						// plain filter chain is used.
 						if (settings.Restripe && Striper.GetRestripeWidthHeight(mediaProperties, ref restripeWidth, ref restripeHeight)
 							&& Striper.TryGetRowPadding(settings.PixFmt, restripeHeight, out int rowPadding)
 							&& Striper.TryGetRestripeFilter(restripeWidth, restripeHeight, videoStrem.Width.Value, videoStrem.Height.Value,
@@ -885,7 +892,7 @@ namespace Privifen.VideoConverterLib
 							//add hwupload if hwaccel is enabled
 							if (seg.Contains("-hwaccel"))
 							{
-								filter += "|hwupload";
+								filter += ",hwupload";
 							}
 							Trace.WriteLine(" -filter_complex \"" + premultVfStr + filter + "\"");
 							args += " -filter_complex \"" + premultVfStr + filter + "\"";
@@ -897,7 +904,7 @@ namespace Privifen.VideoConverterLib
 							args += $" -metadata vstack={restripeWidth}:{restripeHeight}";
 						}
 						else if (!settings.Restripe && videoStrem.Width.Value > Max8KWidth &&
-							!mediaProperties.Format.Tags.ContainsKey("vstack") // Striped
+							!(mediaProperties.Format?.Tags?.ContainsKey("vstack") ?? false) // Striped
 							&& Striper.TryGetRowPadding(settings.PixFmt, videoStrem.Height.Value, out int sliceRowPadding)
 							&& Striper.TryGetSliceFilter(videoStrem.Width.Value, videoStrem.Height.Value,
 								out string sliceFilter, out _, "0", sliceRowPadding))
@@ -915,7 +922,7 @@ namespace Privifen.VideoConverterLib
 							//add hwupload if hwaccel is enabled
 							if (seg.Contains("-hwaccel"))
 							{
-								sliceFilter += "|hwupload";
+								sliceFilter += ",hwupload";
 							}
 							Trace.WriteLine(" -filter_complex \"" + premultVfStr + sliceFilter + "\"");
 							args += " -filter_complex \"" + premultVfStr + sliceFilter + "\"";
@@ -924,13 +931,17 @@ namespace Privifen.VideoConverterLib
 							args += " -map_metadata 0";
 							args += $" -metadata vstack={videoStrem.Width}:{videoStrem.Height}";
 						}
+						else if (vfList.Count != 0)
+						{
+							args += " -vf " + string.Join(",", vfList);
+						}
 					}
 					else
 					{
 						Trace.TraceError("Primary video stream not found!");
-						// With no usable stream the plain filter chain is used. If vfList is empty
-						// this still writes "-vf" with no value.
-						args += " -vf " + string.Join(",", vfList);
+						// With no usable stream the plain filter chain is used, if it has filters.
+						if (vfList.Count != 0)
+							args += " -vf " + string.Join(",", vfList);
 					}
 				}
 				else if (settings.AlphaSplit)
@@ -963,7 +974,8 @@ namespace Privifen.VideoConverterLib
 					else
 					{
 						Trace.TraceError("Primary video stream not found or does not have alpha channel! Pixel Format: " + videoStream?.PixFmt);
-						args += " -vf " + string.Join(",", vfList);
+						if (vfList.Count != 0)
+							args += " -vf " + string.Join(",", vfList);
 					}
 				}
 				else if (vfList.Count != 0)
@@ -1365,7 +1377,7 @@ namespace Privifen.VideoConverterLib
             var errorLines = new List<string>();
             var sw = Stopwatch.StartNew();
 
-            var proc = new Process();
+            using var proc = new Process();
             proc.StartInfo.FileName = ffmpegPath;
             proc.StartInfo.Arguments = arguments;
             proc.StartInfo.CreateNoWindow = true;
