@@ -31,9 +31,9 @@ namespace UpdatePath
             if (!string.IsNullOrEmpty(basePath) && !string.IsNullOrEmpty(path) && path.Contains(basePath, StringComparison.OrdinalIgnoreCase))
             {
                 Console.WriteLine($"Removing {basePath} from PATH.");
-                // This removes only entries preceded by a semicolon, which matches the form
-                // AddEnvironmentPath appends.
-                path = path.Replace($";{basePath}", "");
+                // This removes only whole entries after the first that equal the folder, which
+                // matches the form AddEnvironmentPath appends; a subfolder's entry stays.
+                path = string.Join(";", path.Split(';').Where((entry, index) => index == 0 || entry != basePath));
                 Environment.SetEnvironmentVariable("PATH", path, EnvironmentVariableTarget.User);
             }
         }
@@ -44,9 +44,9 @@ namespace UpdatePath
             Console.WriteLine($"PATH: {path}");
             string? basePath = Path.GetDirectoryName(AppContext.BaseDirectory);
             Console.WriteLine($"Executing assembly path: {basePath}");
-            // Nothing is added when the user PATH is unset or empty. Containment is a substring
-            // test, so any entry that contains the folder text counts as already present.
-            if (!string.IsNullOrEmpty(basePath) && !string.IsNullOrEmpty(path) && !path.Contains(basePath, StringComparison.OrdinalIgnoreCase))
+            // Nothing is added when the user PATH is unset or empty, or when one of its entries is
+            // the folder; a subfolder's entry does not count.
+            if (!string.IsNullOrEmpty(basePath) && !string.IsNullOrEmpty(path) && !path.Split(';').Contains(basePath, StringComparer.OrdinalIgnoreCase))
             {
                 Console.WriteLine($"Adding {basePath} to PATH.");
                 path += ";" + basePath;
