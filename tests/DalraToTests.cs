@@ -63,6 +63,12 @@ public sealed class DalraToTests : IDisposable
         Assert.True(Media.PumpUntil(() => Statuses()[0] == unstriped), Statuses()[0]);
         var video = FFProbe.Analyse(unstriped).PrimaryVideoStream!;
         Assert.Equal((640, 240), (video.Width, video.Height));
+
+        // A source tagged in place is then seen as tagged.
+        Add(striped);
+        Run("TagAllFiles", 640, 240, Media.FFmpeg, true, CancellationToken.None);
+        Run("UnstripeAllFiles", Media.FFmpeg, false, CancellationToken.None);
+        Assert.Equal([Path.Combine(folder, "striped_unstriped640x240.mov")], Statuses());
     }
 
     [Fact]

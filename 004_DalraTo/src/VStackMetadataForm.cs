@@ -290,6 +290,7 @@ public partial class VStackMetadataForm : Form
                 // extension.
                 File.Delete(sourceFile);
                 File.Move(outputFile, sourceFile);
+                item.Tag = null; // The cached probe was of the replaced file.
                 UpdateStatus(item, sourceFile);
             }
             else if (exitCode == 0)
@@ -367,6 +368,7 @@ public partial class VStackMetadataForm : Form
             {
                 File.Delete(sourceFile);
                 File.Move(outputFile, sourceFile);
+                item.Tag = null; // The cached probe was of the replaced file.
                 UpdateStatus(item, sourceFile);
             }
             else if (exitCode == 0)
