@@ -54,6 +54,7 @@ public class WatcherFormTests(WatcherFormFixture fixture) : IClassFixture<Watche
 
     private FileWatcher AddEntry(bool deleteOriginal = false)
     {
+        Media.PostToFormThread(form);
         var entry = new FileWatcher { WatchFolder = Media.NewFolder(), TargetFolder = Media.NewFolder(), Settings = new ExternalSettings { Preset = "ultrafast" }, DeleteOriginalFile = deleteOriginal };
         Media.Call(form, "AddWatcherToListView", entry);
         form.Configuration.FileWatchers.Add(entry);
