@@ -931,17 +931,11 @@ namespace Privifen.VideoConverterLib
 							args += " -map_metadata 0";
 							args += $" -metadata vstack={videoStrem.Width}:{videoStrem.Height}";
 						}
-						else if (vfList.Count != 0)
-						{
-							args += " -vf " + string.Join(",", vfList);
-						}
 					}
 					else
 					{
 						Trace.TraceError("Primary video stream not found!");
-						// With no usable stream the plain filter chain is used, if it has filters.
-						if (vfList.Count != 0)
-							args += " -vf " + string.Join(",", vfList);
+						// With no usable stream the plain filter chain is used below.
 					}
 				}
 				else if (settings.AlphaSplit)
@@ -974,11 +968,11 @@ namespace Privifen.VideoConverterLib
 					else
 					{
 						Trace.TraceError("Primary video stream not found or does not have alpha channel! Pixel Format: " + videoStream?.PixFmt);
-						if (vfList.Count != 0)
-							args += " -vf " + string.Join(",", vfList);
 					}
 				}
-				else if (vfList.Count != 0)
+				// Every path that wrote a filter_complex has emptied vfList, so what is left is the
+				// plain filter chain.
+				if (vfList.Count != 0)
 				{
 					//use vf instead of -filter_complex
 					args += " -vf " + string.Join(",", vfList);
