@@ -95,9 +95,7 @@ namespace VideoConverterWatcherService
         {
             SystemEvents.SessionEnding += SystemEvents_SessionEnding;
             InitializeComponent();
-            string s = Application.ProductVersion;
-            string a = isAdmin ? "ADMIN" : string.Empty;
-            string appName = $"{Text} - Version {s} {a}";
+            string appName = $"{Text} - Version {Application.ProductVersion} {(isAdmin ? "ADMIN" : string.Empty)}";
             Text = appName;
             Trace.TraceInformation("Application started: {0}", appName);
         }

@@ -142,7 +142,7 @@ public partial class VmafResultsForm : Form
 			// frameCount - 1 below is never reached.
 			float xPos = 45f + (plotWidth / 2f);
 
-			float yPos = 10 + plotHeight - ((float)frames[0].Metrics.Vmaf / 100 * plotHeight);
+			float yPos = 10 + plotHeight - (frames[0].Metrics.Vmaf / 100 * plotHeight);
 
 			graphics.FillEllipse(vmafBrush, xPos - 3, yPos - 3, 6, 6);
 			return;
@@ -154,7 +154,7 @@ public partial class VmafResultsForm : Form
 		for (int i = 0; i < frameCount; i++)
 		{
 			float xPos = 45f + ((float)i / (frameCount - 1) * plotWidth);
-			float yPos = 10 + plotHeight - ((float)frames[i].Metrics.Vmaf / 100 * plotHeight);
+			float yPos = 10 + plotHeight - (frames[i].Metrics.Vmaf / 100 * plotHeight);
 			points[i] = new PointF(xPos, yPos);
 		}
 

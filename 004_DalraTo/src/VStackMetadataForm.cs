@@ -49,9 +49,7 @@ public partial class VStackMetadataForm : Form
     {
         InitializeComponent();
 
-        var ver = Application.ProductVersion;
-        string newTitle = this.Text + " - Version " + ver;
-        this.Text = newTitle;
+        this.Text += " - Version " + Application.ProductVersion;
     }
 
     private void VStackMetadataForm_Load(object sender, EventArgs e)

@@ -120,11 +120,6 @@ namespace Privifen.VideoConverterLib
 		/// <returns></returns>
 		public async Task<VideoFileInfo> ConvertVideoFile(string ffmpegPath, string arguments, string sourceFile, bool deleteSourceFile, ExternalSettings settings, CancellationToken token)
 		{
-			// These locals receive the task's status and message but nothing reads them after the
-			// run; the caller sees results only through info and the events.
-			var status = string.Empty;
-			var errorMsg = string.Empty;
-
 			var info = new VideoFileInfo()
 			{
 				StartTime = DateTime.Now,
@@ -137,9 +132,7 @@ namespace Privifen.VideoConverterLib
 			// cancelled, Task.Run throws before the loop starts and no process is launched.
 			await Task.Run(() =>
 			{
-				var convertType = ConvertVideoFileTask(ffmpegPath, arguments, sourceFile, deleteSourceFile, settings, info, token);
-				status = convertType.Status;
-				errorMsg = convertType.ErrorMsg;
+				ConvertVideoFileTask(ffmpegPath, arguments, sourceFile, deleteSourceFile, settings, info, token);
 			}, token);
 
 			// Raised once more after the task so listeners see the final EndTime, Status and

@@ -39,8 +39,7 @@ namespace Privifen.VideoConverterLib.Models
         {
             try
             {
-                var vmaf = System.Text.Json.JsonSerializer.Deserialize<VmafOutput>(json, SerializerOptions);
-                return vmaf;
+                return System.Text.Json.JsonSerializer.Deserialize<VmafOutput>(json, SerializerOptions);
             }
             catch
             {
