@@ -15,7 +15,7 @@ public static class AlphaSpliter
         if (sourceHeight > sourceWidth)
         {
             // stack on width
-            if (sourceWidth > 8192)
+            if (sourceWidth > VideoConverter.Max8KWidth)
             {
                 return false;
             }

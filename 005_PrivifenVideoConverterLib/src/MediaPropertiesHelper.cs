@@ -56,9 +56,9 @@ public static class MediaPropertiesHelper
         return ParseOutput(results);
     }
 
-    private static MediaProperties? ParseOutput(Instances.IProcessResult instance)
+    private static MediaProperties? ParseOutput(Instances.IProcessResult processResult)
     {
-        if (instance.ExitCode != 0)
+        if (processResult.ExitCode != 0)
         {
             return null;
         }
@@ -66,7 +66,7 @@ public static class MediaPropertiesHelper
         {
             // The lines are joined with no separator, which still yields valid JSON because line
             // breaks between tokens are only whitespace.
-            var result = FromJson(string.Join(string.Empty, instance.OutputData));
+            var result = FromJson(string.Join(string.Empty, processResult.OutputData));
             // Duration comes from the first stream that reports one, parsed as a TimeSpan because
             // -sexagesimal prints h:mm:ss.micro. If parsing fails, Duration keeps its default.
             if (TimeSpan.TryParse(result.Streams.FirstOrDefault(s => !string.IsNullOrEmpty(s.Duration))?.Duration ?? string.Empty, out var duration))

@@ -601,10 +601,10 @@ namespace Privifen.VideoConverterLib
 			};
 
 			//begin the conversion task
-			var pp = PrepareInstance(ffmpegPath, arguments, Path.GetDirectoryName(sourceFile), settings.UseShellExecute);
+			var processArguments = PrepareInstance(ffmpegPath, arguments, Path.GetDirectoryName(sourceFile), settings.UseShellExecute);
 			// Cancellation here surfaces as whatever WaitForExitAsync throws for a cancelled
 			// token. In that case the source is not deleted.
-			var failed = await StartAndWaitForExitAsync(pp, info, token).ConfigureAwait(false);
+			var failed = await StartAndWaitForExitAsync(processArguments, info, token).ConfigureAwait(false);
 
 			// Delete the source file
 			if (!failed && deleteSourceFile)
@@ -707,7 +707,7 @@ namespace Privifen.VideoConverterLib
 				throw new DirectoryNotFoundException("Working directory not found");
 			}
 
-			ProcessStartInfo pp = new ProcessStartInfo(processFilePath, arguments)
+			ProcessStartInfo startInfo = new ProcessStartInfo(processFilePath, arguments)
 			{
 				StandardOutputEncoding = System.Text.Encoding.Default,
 				StandardErrorEncoding = System.Text.Encoding.Default,
@@ -716,7 +716,7 @@ namespace Privifen.VideoConverterLib
 				CreateNoWindow = true,
 				WindowStyle = ProcessWindowStyle.Minimized,
 			};
-			return new ProcessArguments(pp);
+			return new ProcessArguments(startInfo);
 		}
 
 		#endregion
